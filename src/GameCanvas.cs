@@ -84,14 +84,14 @@ public class GameCanvas : MonoBehaviour {
         panelBackToMenu.SetActive(false);
     }
 
-    public void ButtonCraft()
+    public void ButtonCraft(int itemId)
     {
-        // Created under the craft point so it spawns at that spot; then detached so it no longer
-        // follows it.
-        GameObject newItem = Instantiate(craftItems[0], craftPoint.transform);
+        // Created under the craft point so it spawns at that spot and follows the player until
+        // ButtonPlace sets it down.
+        GameObject newItem = Instantiate(craftItems[itemId], craftPoint.transform);
 
         newItem.transform.localPosition = Vector3.zero;
-        newItem.transform.parent = null;
+        StartCrafting();
     }
 
     public void ButtonPlace()

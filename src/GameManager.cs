@@ -90,9 +90,9 @@ public class GameManager : MonoBehaviour
 
      private IEnumerator ShowLoading()
     {
-        // Progress text only. It adds 7 to 11 per tick until past 90, so it can show above 100
+        // Progress text only. It adds 7 to 11 per tick while under 90, so it stops at 100 at most
         // before switching to the final message.
-        if(loadingValue <= 90)
+        if(loadingValue < 90)
         {
             loadingValue += UnityEngine.Random.Range(7, 12);
             loadingText.text = "Loading... " + loadingValue.ToString() + "%";    

@@ -85,10 +85,10 @@ public class PlayerStats : MonoBehaviour
         gameObject.GetComponent<FirstPersonController>().enabled = true;
         gameObject.transform.position = Vector3.one;
 
-        // Bars are not redrawn here; the next AutomaticBars tick redraws them.
         _currentHealth = maxHealth;
         _currentHunger = maxHunger;
         _currentThirst = maxThirst;
+        StatusBarsUpdate();
     }
 
     /// <summary>
