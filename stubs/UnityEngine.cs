@@ -123,8 +123,8 @@ namespace UnityEngine
             {
                 bool turnedOn = value && !_enabled;
                 _enabled = value;
-                if (turnedOn && Host.objects.Contains(gameObject))
-                    Host.Send((MonoBehaviour)this, "OnEnable");
+                if (turnedOn && this is MonoBehaviour script && Host.objects.Contains(gameObject))
+                    Host.Send(script, "OnEnable");
             }
         }
     }
