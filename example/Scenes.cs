@@ -164,7 +164,10 @@ public static class Scenes
         if (field != null)
             field.SetValue(target, Value(value, field.FieldType));
         else
-            target.GetType().GetProperty(member).SetValue(target, Value(value, target.GetType().GetProperty(member).PropertyType));
+        {
+            var property = target.GetType().GetProperty(member);
+            property.SetValue(target, Value(value, property.PropertyType));
+        }
     }
 
     static object Value(object value, Type type)
