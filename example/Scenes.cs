@@ -175,10 +175,10 @@ public static class Scenes
         if (value is object[][] rows)
         {
             var array = Array.CreateInstance(type.GetElementType(), rows.Length);
+            var fields = type.GetElementType().GetFields();
             for (int i = 0; i < rows.Length; i++)
             {
                 object entry = Activator.CreateInstance(type.GetElementType());
-                var fields = type.GetElementType().GetFields();
                 for (int j = 0; j < rows[i].Length; j++)
                     fields[j].SetValue(entry, rows[i][j]);
                 array.SetValue(entry, i);
