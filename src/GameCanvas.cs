@@ -37,7 +37,7 @@ public class GameCanvas : MonoBehaviour {
 
     private void Update()
     {
-        if(Input.GetKeyDown(KeyCode.Q))
+        if(Input.GetKeyDown(KeyCode.Q) && buttonPlace.activeSelf)
             ButtonPlace();
     }
 
@@ -109,49 +109,47 @@ public class GameCanvas : MonoBehaviour {
         else if (craftPoint.transform.GetChild(0).tag == "Chair")
         {
             _height = 0.575f;
-            // Euler takes the quaternion x and y components here, not angles, so only z is a true
-            // angle.
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(craftPoint.transform.GetChild(0).rotation.x, craftPoint.transform.GetChild(0).rotation.y, 180));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(craftPoint.transform.GetChild(0).rotation.eulerAngles.x, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, 180));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Table")
         {
             _height = 0.284f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Drawer")
         {
             _height = 1.023f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Wardrobe")
         {
 
             _height = 1.288f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Bed")
         {
             _height = 0.825f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             // Placing larger furniture triggers an ad a second later.
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Cooking Station")
         {
             _height = 0.77f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Water Cleaner")
         {
             _height = 0.44f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Second Floor")
         {
             _height = 4.6f;
-            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.y, craftPoint.transform.GetChild(0).rotation.z));
+            craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
         else

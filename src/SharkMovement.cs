@@ -26,6 +26,7 @@ public class SharkMovement : MonoBehaviour {
     private UI_Inventory _uiInventory;
     private bool _isAttack;
     private float _sharkLenght;
+    private float _maxHealth;
 
     [System.Serializable]
     public struct Loot
@@ -42,6 +43,7 @@ public class SharkMovement : MonoBehaviour {
     private void Awake()
     {
         Instance = this;
+        _maxHealth = _health;
 
         _endPoint = new GameObject("ep").transform;
         // Stop distance is half the capsule height plus a margin, so the shark halts at its snout
@@ -56,8 +58,8 @@ public class SharkMovement : MonoBehaviour {
     private void OnEnable()
     {
         // Reset on every enable, so a shark re-enabled after death always comes back at full
-        // health.
-        _health = 100;
+        // health, as set in the inspector.
+        _health = _maxHealth;
         Debug.Log("respawn");
     }
 
@@ -122,10 +124,10 @@ public class SharkMovement : MonoBehaviour {
         // Sets attack mode until RandomPointGenerator clears it; collisions then no longer
         // re-route the shark.
         _isAttack = true;
-        float distanceToPlayer = Vector3.Distance(transform.position, player.transform.position);
+        float distanceToPlayer = Vector3.Distance(transform.position, new Vector3(player.transform.position.x, transform.position.y, player.transform.position.z));
 
-        // Bites only a little beyond the stop distance, so damage lands only when the shark has
-        // actually closed in.
+        // Bites only a little beyond the stop distance, measured flat as that is, so damage lands
+        // only when the shark has actually closed in.
         if (distanceToPlayer <= _sharkLenght + AttackRangeError)
         {
             _animationShark.Attack();

@@ -33,11 +33,13 @@ public class SpearAttack : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
+        _isThrown = false;
         ReturnSpear();
     }
 
     private void OnCollisionEnter(Collision collision)
     {
+        _isThrown = false;
         ReturnSpear();
     }
     /// <summary>

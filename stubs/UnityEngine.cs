@@ -22,6 +22,7 @@ namespace UnityEngine
             var copy = Copy(original);
             copy.transform.parent = parent;
             copy.transform.localPosition = original.transform.localPosition;
+            copy.transform.localRotation = original.transform.localRotation;
             return Host.Wake(copy);
         }
 
@@ -272,6 +273,20 @@ namespace UnityEngine
 
         // Degrees; turns about z, then x, then y, as Unity does.
         public static Quaternion Euler(Vector3 euler) => Axis(euler.y, Vector3.up) * Axis(euler.x, Vector3.right) * Axis(euler.z, Vector3.forward);
+
+        // The angles Euler takes back; at x = ±90 the whole turn about y goes to y.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                const double degrees = 180 / Math.PI;
+                double sinX = Math.Clamp(2 * (w * x - y * z), -1, 1);
+                if (Math.Abs(sinX) > 0.999999)
+                    return new Vector3((float)(Math.Asin(sinX) * degrees), (float)(Math.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)) * degrees), 0);
+                return new Vector3((float)(Math.Asin(sinX) * degrees), (float)(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * degrees),
+                    (float)(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * degrees));
+            }
+        }
 
         static Quaternion Axis(float degrees, Vector3 axis)
         {

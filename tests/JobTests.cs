@@ -314,10 +314,14 @@ public class JobTests
     public void SharkChasesAndBitesAPlayerInTheWater()
     {
         Game();
-        Run("move Player 10 -0.5 0", "wait 8");
-        Assert.Equal("Attack", Get<Animator>("Shark").state);
-        Assert.True(Active("PanelDie"));
-        Assert.False(Get<FirstPersonController>("Player").enabled);
+        // Under the surface, and standing at it a metre above the shark.
+        foreach (var y in new[] { "-0.5", "0" })
+        {
+            Run("tap Player Revive", "move Player 10 " + y + " 0", "wait 8");
+            Assert.Equal("Attack", Get<Animator>("Shark").state);
+            Assert.True(Active("PanelDie"));
+            Assert.False(Get<FirstPersonController>("Player").enabled);
+        }
     }
 
     [Fact]
@@ -326,7 +330,7 @@ public class JobTests
         Game();
         Run("tap Canvas ButtonTakeWeapon 1");
         for (int i = 0; i < 10; i++)
-            Run("move Shark 1 0 3", "press MyButton", "wait 0.3", "press MyButton");
+            Run("move Shark 1 0 3", "press MyButton", "wait 0.3");
         Assert.Equal("Meat: 2", Get<Text>("InventoryText").text);
         Assert.Equal("Die", Get<Animator>("Shark").state);
         Assert.False(Get<SharkMovement>("Shark").enabled);
