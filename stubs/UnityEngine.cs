@@ -281,9 +281,10 @@ namespace UnityEngine
             {
                 const double degrees = 180 / Math.PI;
                 double sinX = Math.Clamp(2 * (w * x - y * z), -1, 1);
+                float angleX = (float)(Math.Asin(sinX) * degrees);
                 if (Math.Abs(sinX) > 0.999999)
-                    return new Vector3((float)(Math.Asin(sinX) * degrees), (float)(Math.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)) * degrees), 0);
-                return new Vector3((float)(Math.Asin(sinX) * degrees), (float)(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * degrees),
+                    return new Vector3(angleX, (float)(Math.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)) * degrees), 0);
+                return new Vector3(angleX, (float)(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * degrees),
                     (float)(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * degrees));
             }
         }
