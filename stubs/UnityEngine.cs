@@ -256,6 +256,8 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
+        const double degrees = 180 / Math.PI;
+
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
@@ -279,7 +281,6 @@ namespace UnityEngine
         {
             get
             {
-                const double degrees = 180 / Math.PI;
                 double sinX = Math.Clamp(2 * (w * x - y * z), -1, 1);
                 float angleX = (float)(Math.Asin(sinX) * degrees);
                 if (Math.Abs(sinX) > 0.999999)
@@ -302,7 +303,6 @@ namespace UnityEngine
             float m = forward.magnitude;
             if (m == 0)
                 return identity;
-            const double degrees = 180 / Math.PI;
             return Euler(new Vector3((float)(-Math.Asin(forward.y / m) * degrees), (float)(Math.Atan2(forward.x, forward.z) * degrees), 0));
         }
     }
