@@ -6,14 +6,14 @@ using UnityEngine;
 public class GeneratorItemsMove : MonoBehaviour
 {
     [System.Serializable]
-    struct MovingtItems
+    struct MovingItems
     {
         public GameObject item;
         public int quantity;
     }
 
     [SerializeField]
-    MovingtItems[] movingItems;
+    MovingItems[] movingItems;
 
     private float x = 45.0f;
     private float y = -0.04f;
