@@ -25,7 +25,7 @@ public class SharkMovement : MonoBehaviour {
     private SharkAudioController _sharkAudioController;
     private UI_Inventory _uiInventory;
     private bool _isAttack;
-    private float _sharkLenght;
+    private float _sharkLength;
     private float _maxHealth;
 
     [System.Serializable]
@@ -48,7 +48,7 @@ public class SharkMovement : MonoBehaviour {
         _endPoint = new GameObject("ep").transform;
         // Stop distance is half the capsule height plus a margin, so the shark halts at its snout
         // rather than its centre; a height of 4 gives 0.5 + 2 = 2.5.
-        _sharkLenght = UsableError + GetComponent<CapsuleCollider>().height / 2;
+        _sharkLength = UsableError + GetComponent<CapsuleCollider>().height / 2;
         _animationShark = GetComponent<SharkAnimationController>();
         _sharkStateMachine = GetComponent<SharkStateMachine>();
         _sharkAudioController = GetComponent<SharkAudioController>();
@@ -96,7 +96,7 @@ public class SharkMovement : MonoBehaviour {
         // doesn't push through the player.
         if (_isAttack)
         {
-            if (Vector3.Distance(transform.position, _endPoint.position) <= _sharkLenght)
+            if (Vector3.Distance(transform.position, _endPoint.position) <= _sharkLength)
                 return;
         }
 
@@ -128,7 +128,7 @@ public class SharkMovement : MonoBehaviour {
 
         // Bites only a little beyond the stop distance, measured flat as that is, so damage lands
         // only when the shark has actually closed in.
-        if (distanceToPlayer <= _sharkLenght + AttackRangeError)
+        if (distanceToPlayer <= _sharkLength + AttackRangeError)
         {
             _animationShark.Attack();
             player.GetComponent<PlayerStats>().ReceiveDamage(_damage, 0f, 0f);
