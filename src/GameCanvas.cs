@@ -97,58 +97,58 @@ public class GameCanvas : MonoBehaviour {
     public void ButtonPlace()
     {
         // Default floor height for items that are neither movable nor tagged below.
-        float _height = 0.06f;
+        float height = 0.06f;
 
         // Assumes the item being placed is the craft point's first child.
         if (craftPoint.transform.GetChild(0).GetComponent<UI_Item>().isMovable)
         {
             // Movable items keep their height and are handed to physics.
-            _height = craftPoint.transform.GetChild(0).transform.position.y;
+            height = craftPoint.transform.GetChild(0).transform.position.y;
             craftPoint.transform.GetChild(0).GetComponent<Rigidbody>().isKinematic = false;
         }
         else if (craftPoint.transform.GetChild(0).tag == "Chair")
         {
-            _height = 0.575f;
+            height = 0.575f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(craftPoint.transform.GetChild(0).rotation.eulerAngles.x, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, 180));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Table")
         {
-            _height = 0.284f;
+            height = 0.284f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Drawer")
         {
-            _height = 1.023f;
+            height = 1.023f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Wardrobe")
         {
 
-            _height = 1.288f;
+            height = 1.288f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
         }
         else if (craftPoint.transform.GetChild(0).tag == "Bed")
         {
-            _height = 0.825f;
+            height = 0.825f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             // Placing larger furniture triggers an ad a second later.
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Cooking Station")
         {
-            _height = 0.77f;
+            height = 0.77f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Water Cleaner")
         {
-            _height = 0.44f;
+            height = 0.44f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(-90, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
         else if (craftPoint.transform.GetChild(0).tag == "Second Floor")
         {
-            _height = 4.6f;
+            height = 4.6f;
             craftPoint.transform.GetChild(0).rotation = Quaternion.Euler(new Vector3(0, craftPoint.transform.GetChild(0).rotation.eulerAngles.y, craftPoint.transform.GetChild(0).rotation.eulerAngles.z));
             StartCoroutine(ShowAds());
         }
@@ -158,7 +158,7 @@ public class GameCanvas : MonoBehaviour {
         }
 
         // Drops the item to the height chosen above, keeping its x and z.
-        craftPoint.transform.GetChild(0).transform.position = new Vector3(craftPoint.transform.GetChild(0).transform.position.x, _height, craftPoint.transform.GetChild(0).transform.position.z);
+        craftPoint.transform.GetChild(0).transform.position = new Vector3(craftPoint.transform.GetChild(0).transform.position.x, height, craftPoint.transform.GetChild(0).transform.position.z);
 
         // Detaching ends placement, so the next GetChild(0) is the next crafted item.
         craftPoint.transform.GetChild(0).parent = null;
