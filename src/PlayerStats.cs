@@ -47,9 +47,9 @@ public class PlayerStats : MonoBehaviour
         }
     }
 
-    public void Heal(float damage, float hunger, float thirst)
+    public void Heal(float health, float hunger, float thirst)
     {
-        _currentHealth += damage;
+        _currentHealth += health;
         _currentHunger += hunger;
         _currentThirst += thirst;
 
