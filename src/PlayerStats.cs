@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
+using AppodealAds.Unity.Api;
 
 public class PlayerStats : MonoBehaviour
 {
@@ -107,7 +108,7 @@ public class PlayerStats : MonoBehaviour
 
     private void ShowAds()
     {
-        AppodealAds.Unity.Api.Appodeal.show(128);
+        AppodealAds.Unity.Api.Appodeal.show(Appodeal.REWARDED_VIDEO);
         GoogleAnalytics.instance.LogEvent("ShowAds", "Revive");
     }
 }
